@@ -1,16 +1,15 @@
 using CalneTia.Settings;
-using Microsoft.Runtime.CompilerServices;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
 
-namespace CalneTia
+namespace CalneTia.Logging
 {
   /// <summary>
   /// Each method posts one form-encoded report with two fields, "info" and "text", where "text"
   /// joins client id, version, adapter address and the payload with " | " separators.
   /// </summary>
-  internal class Log
+  internal class NetworkLog
   {
     /// <summary>
     /// async void means callers cannot await or observe completion, so the report runs in the
@@ -70,6 +69,17 @@ namespace CalneTia
       catch
       {
       }
+    }
+  }
+
+  /// <summary>
+  /// Hands a tagged message to NetworkLog.
+  /// </summary>
+  internal static class Log
+  {
+    public static void Error(string message, string tag)
+    {
+      NetworkLog.SendInfo(tag + " | " + message);
     }
   }
 }

@@ -62,8 +62,8 @@ namespace CalneTia
         private void RequestPCInfo()
         {
             string url = Properties.Resources.URL_A2P + "client/api/config/pc/?client_id=" + ClientSettings.Default.ClientID;
-            Stream res = new WebClient().OpenRead(url);
-            clientIdDesc.Text = new StreamReader(res).ReadToEnd();
+            using (Stream res = new WebClient().OpenRead(url))
+                clientIdDesc.Text = new StreamReader(res).ReadToEnd();
 
             var https = new ApiWebClientEx(Properties.Resources.URL_A2P);
             LoadInstallablePrinters(https);

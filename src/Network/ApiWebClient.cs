@@ -60,7 +60,7 @@ namespace CalneTia.Network
             return message;
         }
 
-        protected object Send(string path, Dictionary<string, string> parameters, string requestType)
+        protected dynamic Send(string path, Dictionary<string, string> parameters, string requestType)
         {
             var message = CreateRequestMessage(path, parameters, requestType);
 
@@ -71,7 +71,7 @@ namespace CalneTia.Network
             return JObject.Parse(str);
         }
 
-        protected async Task<object> SendAsync(string path, Dictionary<string, string> parameters, string requestType)
+        protected async Task<dynamic> SendAsync(string path, Dictionary<string, string> parameters, string requestType)
         {
             var message = CreateRequestMessage(path, parameters, requestType);
 
@@ -82,22 +82,22 @@ namespace CalneTia.Network
             return JObject.Parse(str);
         }
 
-        public Task<object> ExecutePostAsync(string path, Dictionary<string, string> parameters)
+        public Task<dynamic> ExecutePostAsync(string path, Dictionary<string, string> parameters)
         {
             return SendAsync(path, parameters, "POST");
         }
 
-        public object ExecutePost(string path, Dictionary<string, string> parameters)
+        public dynamic ExecutePost(string path, Dictionary<string, string> parameters)
         {
             return Send(path, parameters, "POST");
         }
 
-        public Task<object> ExecuteGetAsync(string path, Dictionary<string, string> parameters)
+        public Task<dynamic> ExecuteGetAsync(string path, Dictionary<string, string> parameters)
         {
             return SendAsync(path, parameters, "GET");
         }
 
-        public object ExecuteGet(string path, Dictionary<string, string> parameters)
+        public dynamic ExecuteGet(string path, Dictionary<string, string> parameters)
         {
             return Send(path, parameters, "GET");
         }

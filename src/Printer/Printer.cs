@@ -174,7 +174,7 @@ namespace CalneTia.Printer
                         // throws out of Store.
                         using (RegistryKey printer = Registry.LocalMachine.OpenSubKey(PRINTERS + @"\" + Name))
                         {
-                            Devmode = printer.GetValue("Default Devmode");
+                            Devmode = printer.GetValue("Default DevMode");
                         }
                     }
 

@@ -27,7 +27,7 @@ namespace CalneTia.UI.Windows.Setting
 
         public SettingModel()
         {
-            https = new ApiWebClientEx(Resources.URL_A2P);
+            https = new ApiWebClientEx(Properties.Resources.URL_A2P);
         }
 
         public async Task<string> LoginAsync(string username, string password)
@@ -150,7 +150,7 @@ namespace CalneTia.UI.Windows.Setting
 
         public async Task<bool> RemovePrinter(string name)
         {
-            return await TaskEx.Run(() =>
+            return await Task.Run(() =>
             {
                 try
                 {
@@ -196,7 +196,7 @@ namespace CalneTia.UI.Windows.Setting
 
         public Task<bool> InstallPrinter(SettingViewModel.InstallablePrinter printer, string printerName)
         {
-            return TaskEx.Run(() =>
+            return Task.Run(() =>
                 {
                     try
                     {
@@ -239,7 +239,7 @@ namespace CalneTia.UI.Windows.Setting
 
                 var file = Path.Combine(dir, "a2u.zip");
                 var client = new WebClient();
-                client.DownloadFile(new Uri(Resources.URL_A2P + "clientuninstaller"), file);
+                client.DownloadFile(new Uri(Properties.Resources.URL_A2P + "clientuninstaller"), file);
 
                 ExtractZip(file, dir);
 

@@ -13,7 +13,6 @@ using CalneTia.Native.Printer;
 using CalneTia.Settings;
 using CalneTia.UI.Extensions;
 
-using Microsoft.Runtime.CompilerServices;
 using Microsoft.Win32;
 
 namespace CalneTia.UI.Windows.Setting {
