@@ -60,7 +60,7 @@ namespace CalneTia.Printer
 
             if (response.status == "success")
             {
-                return new DriverInfo(response.response.driver_url, response.response.driver_name, response.response.inf, response.response.model_name);
+                return new DriverInfo((string)response.response.driver_url, (string)response.response.driver_name, (string)response.response.inf, (string)response.response.model_name);
             }
             else
             {
