@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Management;
 using System.Net;
 using System.Net.Sockets;
 using System.ServiceProcess;
@@ -151,7 +152,9 @@ namespace CalneTia.Tests
             Click(form, "btnInstall");
             Assert.Equal("설치할 프린터를 선택하세요.", Status);
 
-            Control<ListBox>(form, "lbInstallablePrinter").SelectedIndex = 1;
+            var installable = Control<ListBox>(form, "lbInstallablePrinter");
+            installable.SetSelected(0, true);
+            installable.SetSelected(1, true);
             Click(form, "btnInstall");
             Assert.Equal("드라이버를 설치했습니다.", Status);
             Assert.Equal(new[] { "JalvaNor_Printer" }, Machine.Queues());
@@ -159,6 +162,8 @@ namespace CalneTia.Tests
             using (var key = Registry.LocalMachine.OpenSubKey(Machine.Printers + @"\JalvaNor_Printer"))
                 Assert.Equal("Stand-in Mono Laser", key.GetValue("Printer Driver"));
             Assert.Equal(new[] { "JalvaNor_Printer" }, Control<CheckedListBox>(form, "clbPrinter").Items.Cast<string>());
+            Assert.Equal(new[] { "Stand-in Color Laser,3,Windows x64", "Stand-in Mono Laser,3,Windows x64" },
+                new ManagementObjectSearcher("SELECT * FROM Win32_PrinterDriver").Get().Select(d => (string)d["Name"]).Where(n => n.StartsWith("Stand-in")).OrderBy(n => n));
             Assert.Equal(ServiceControllerStatus.Running, new ServiceController("Spooler").Status);
         }
 
