@@ -100,18 +100,24 @@ namespace System.Management
         {
             if (ClassName != "Win32_Printer")
                 throw new ManagementException("Not supported");
+            if (methodName != "SetDefaultPrinter" && methodName != "RenamePrinter")
+                throw new ManagementException("Method not found: " + methodName);
+            // A refused method answers with its Win32 error code, as WMI does; only WMI's own failures throw.
+            string newName = methodName == "RenamePrinter" ? Convert.ToString(args[0]) : null;
+            if (!Spooler.Exists(key))
+                return 1801;   // ERROR_INVALID_PRINTER_NAME
+            if (newName != null && Spooler.Queue(newName) != key && Spooler.Exists(newName))
+                return 1802;   // ERROR_PRINTER_ALREADY_EXISTS
             Run(() =>
             {
-                if (methodName == "SetDefaultPrinter")
+                if (newName == null)
                     Spooler.SetDefault(key);
-                else if (methodName == "RenamePrinter")
+                else
                 {
-                    Spooler.RenamePrinter(key, Convert.ToString(args[0]));
-                    key = Spooler.Queue(Convert.ToString(args[0]));
+                    Spooler.RenamePrinter(key, newName);
+                    key = Spooler.Queue(newName);
                     this["Name"] = key;
                 }
-                else
-                    throw new ManagementException("Method not found: " + methodName);
             });
             return 0;
         }

@@ -123,8 +123,8 @@ namespace StandIn
         public static void RenamePrinter(string name, string newName)
         {
             string queue = Queue(name), newQueue = Queue(newName);
-            if (newQueue != queue && Exists(newQueue))
-                throw new InvalidOperationException("The printer already exists: " + newQueue);
+            if (newQueue == queue)
+                return;
             string device = Cups("lpstat", "-v", queue);
             bool wasDefault = DefaultQueue() == queue;
             Cups("lpadmin", "-p", newQueue, "-E", "-v", device.Substring(device.IndexOf(": ") + 2).Trim());

@@ -143,6 +143,13 @@ namespace CalneTia.Tests
             Click(form, "btnRenamePrinter");
             Assert.Equal(new[] { "JalvaNor_Printer", "Other_Printer" }, Machine.Queues().OrderBy(q => q));
             Assert.Equal("JalvaNor_Printer", Machine.DefaultQueue());
+
+            foreach (var taken in new[] { "Other_Printer", "JalvaNor_Printer" })
+            {
+                Control<ComboBox>(form, "cbPrinterList").SelectedItem = taken;
+                Click(form, "btnRenamePrinter");
+            }
+            Assert.Equal(new[] { "JalvaNor_Printer", "Other_Printer" }, Machine.Queues().OrderBy(q => q));
         }
 
         [Fact]
