@@ -21,7 +21,7 @@ namespace CalneTia.Logging
       // reporting never throws into the caller.
       try
       {
-        HttpClient httpClient1 = new HttpClient();
+        using HttpClient httpClient1 = new HttpClient();
         List<KeyValuePair<string, string>> keyValuePairList = new List<KeyValuePair<string, string>>();
         keyValuePairList.Add(new KeyValuePair<string, string>("info", "CalneTia V5 Error"));
         keyValuePairList.Add(new KeyValuePair<string, string>("text", "ClientID = " + ClientSettings.Default.ClientID + " | Version = " + Utility.GetVersion() + " | MacAddress = " + Utility.GetMacAddress() + " | Exception = " + e.ToString()));
@@ -41,7 +41,7 @@ namespace CalneTia.Logging
     {
       try
       {
-        HttpClient httpClient1 = new HttpClient();
+        using HttpClient httpClient1 = new HttpClient();
         List<KeyValuePair<string, string>> keyValuePairList = new List<KeyValuePair<string, string>>();
         keyValuePairList.Add(new KeyValuePair<string, string>("info", "CalneTia V5 Error"));
         keyValuePairList.Add(new KeyValuePair<string, string>("text", "ClientID = " + ClientSettings.Default.ClientID + " | Version = " + Utility.GetVersion() + " | MacAddress = " + Utility.GetMacAddress() + " | Exception = " + e.ToString() + " | data = " + data));
@@ -57,7 +57,7 @@ namespace CalneTia.Logging
     {
       try
       {
-        HttpClient httpClient1 = new HttpClient();
+        using HttpClient httpClient1 = new HttpClient();
         List<KeyValuePair<string, string>> keyValuePairList = new List<KeyValuePair<string, string>>();
         // The "info" field carries the same error label as the error reports, so only the "Info ="
         // part of "text" distinguishes these messages.

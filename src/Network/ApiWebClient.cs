@@ -131,17 +131,19 @@ namespace CalneTia.Network
 
             parameters["version"] = orig_version;
 
-            var message = base.CreateRequestMessage(path, parameters, requestType);
-            message.Headers.Add("Cookie", $"a2ppcid={cid}; a2ppcversion={orig_version}");
-
-            // This runs after the base call, so removing the token changes only the caller's
-            // dictionary afterwards, not the request already built.
+            // The token is taken out before the base call builds the request, so it is sent only
+            // in the X-AuthToken header, never in the query string or the body.
+            string auth = null;
             if (parameters.ContainsKey("auth_token"))
             {
-                var auth = parameters["auth_token"];
+                auth = parameters["auth_token"];
                 parameters.Remove("auth_token");
-                message.Headers.Add("X-AuthToken", auth);
             }
+
+            var message = base.CreateRequestMessage(path, parameters, requestType);
+            message.Headers.Add("Cookie", $"a2ppcid={cid}; a2ppcversion={orig_version}");
+            if (auth != null)
+                message.Headers.Add("X-AuthToken", auth);
 
             return message;
         }

@@ -81,7 +81,7 @@ namespace CalneTia.Printer
 
                 string filePath = Path.Combine(path, "driver.zip");
 
-                WebClient client = new WebClient();
+                using WebClient client = new WebClient();
                 client.DownloadFile(new Uri(url), filePath);
 
                 using (ZipFile zip = new ZipFile(filePath))

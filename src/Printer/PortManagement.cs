@@ -24,8 +24,9 @@ namespace CalneTia.Printer
 
             try
             {
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_TCPIPPrinterPort");
-                foreach (ManagementObject port in searcher.Get())
+                using ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_TCPIPPrinterPort");
+                using ManagementObjectCollection results = searcher.Get();
+                foreach (ManagementObject port in results)
                 {
                     ports.Add(new TCPIPPrinterPort(port));
                 }
@@ -108,8 +109,8 @@ namespace CalneTia.Printer
             {
                 try
                 {
-                    ManagementClass portClass = new ManagementClass("Win32_TCPIPPrinterPort");
-                    ManagementObject port = portClass.CreateInstance();
+                    using ManagementClass portClass = new ManagementClass("Win32_TCPIPPrinterPort");
+                    using ManagementObject port = portClass.CreateInstance();
 
                     port["Name"] = Name;
                     port["HostAddress"] = HostAddress;

@@ -51,9 +51,9 @@ namespace CalneTia.Printer
 
             public Printer(RegistryKey key)
             {
-                // The subkey name is the printer name, as written by Store, so the last path
-                // segment is taken.
-                Name = key.Name.Split('\\').Last();
+                // The subkey name is the printer name as written by Store, with each backslash of a
+                // network printer's name (\\server\printer) kept as a comma, as Windows does.
+                Name = key.Name.Split('\\').Last().Replace(',', '\\');
                 DriverName = Convert.ToString(key.GetValue("DriverName"));
                 PortName = Convert.ToString(key.GetValue("PortName"));
 
@@ -98,7 +98,8 @@ namespace CalneTia.Printer
             {
                 try
                 {
-                    using (RegistryKey key = Registry.LocalMachine.OpenSubKey(STORED_PRINTERS).OpenSubKey(this.Name))
+                    using (RegistryKey printers = Registry.LocalMachine.OpenSubKey(STORED_PRINTERS))
+                    using (RegistryKey key = printers.OpenSubKey(this.Name.Replace('\\', ',')))
                     {
                         // WQL string literals need backslashes and single quotes escaped; e.g.
                         // \\srv\P'1 becomes \\\\srv\\P\'1.
@@ -127,7 +128,7 @@ namespace CalneTia.Printer
 
                         // With no stored Devmode value, GetValue returns null and SetValue throws,
                         // so Restore returns false after the queue settings were already applied.
-                        using (RegistryKey devmodes = Registry.CurrentUser.OpenSubKey(DEVMODEPERUSER, true))
+                        using (RegistryKey devmodes = Registry.CurrentUser.CreateSubKey(DEVMODEPERUSER))
                         {
                             devmodes.SetValue(this.Name, key.GetValue("Devmode"));
                         }
@@ -143,7 +144,8 @@ namespace CalneTia.Printer
             /// </summary>
             public void Store()
             {
-                using (RegistryKey key = Registry.LocalMachine.OpenSubKey(STORED_PRINTERS, true).CreateSubKey(this.Name))
+                using (RegistryKey printers = Registry.LocalMachine.OpenSubKey(STORED_PRINTERS, true))
+                using (RegistryKey key = printers.CreateSubKey(this.Name.Replace('\\', ',')))
                 {
                     key.SetValue("Name", this.Name);
                     key.SetValue("DriverName", this.DriverName);
@@ -165,16 +167,14 @@ namespace CalneTia.Printer
                     object Devmode;
                     using (RegistryKey devmodes = Registry.CurrentUser.OpenSubKey(DEVMODEPERUSER, true))
                     {
-                        Devmode = devmodes.GetValue(Name);
+                        Devmode = devmodes?.GetValue(Name);
                     }
 
                     if (Devmode == null)
                     {
-                        // A printer with no machine key makes OpenSubKey return null, and this
-                        // throws out of Store.
                         using (RegistryKey printer = Registry.LocalMachine.OpenSubKey(PRINTERS + @"\" + Name))
                         {
-                            Devmode = printer.GetValue("Default DevMode");
+                            Devmode = printer?.GetValue("Default DevMode");
                         }
                     }
 
@@ -212,9 +212,9 @@ namespace CalneTia.Printer
                 {
                     restoring = true;
 
-                    // The caller returns at once. Every exception is swallowed, so a failing step
-                    // silently ends the run. The thread is a foreground thread, so it keeps the
-                    // process alive until it finishes.
+                    // The caller returns at once. A failing step ends the run and its exception is
+                    // shown. The thread is a foreground thread, so it keeps the process alive until
+                    // it finishes.
                     new Thread(() =>
                     {
                         try
@@ -254,7 +254,7 @@ namespace CalneTia.Printer
                                 }
                             }
                         }
-                        catch (Exception) { }
+                        catch (Exception ex) { MessageBox.Show(ex.ToString()); }
                         finally
                         {
                             restoring = false;
@@ -347,7 +347,7 @@ namespace CalneTia.Printer
             {
                 using (RegistryKey restore = Registry.LocalMachine.OpenSubKey(STORED_PRINTERS))
                 {
-                    return restore.GetSubKeyNames().ToList();
+                    return restore.GetSubKeyNames().Select(name => name.Replace(',', '\\')).ToList();
                 }
             }
             catch
@@ -362,10 +362,10 @@ namespace CalneTia.Printer
         /// </summary>
         public static void RunPrintUI(string command)
         {
-            Process process = new Process();
+            using Process process = new Process();
             process.StartInfo = new ProcessStartInfo();
             process.StartInfo.FileName = "rundll32.exe";
-            process.StartInfo.Arguments = string.Format(@"printui.dll, PrintUIEntry /q " + command);
+            process.StartInfo.Arguments = @"printui.dll, PrintUIEntry /q " + command;
             process.StartInfo.UseShellExecute = true;
 
             process.Start();

@@ -23,12 +23,13 @@ namespace CalneTia.Printer
             {
                 using (var key = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Control\Print\Monitors\Standard TCP/IP Port\Ports", true))
                 {
-                    if (key.OpenSubKey(port) == null)
+                    using var existing = key.OpenSubKey(port);
+                    if (existing == null)
                     {
-                        // Grants the current user these rights on the Ports key itself before the
-                        // new subkey is created under it.
+                        // Adds a rule for the current user to the Ports key's own access list, which
+                        // keeps its other rules, before the new subkey is created under it.
                         string access = Environment.UserDomainName + @"\" + Environment.UserName;
-                        var accessControl = new System.Security.AccessControl.RegistrySecurity();
+                        var accessControl = key.GetAccessControl();
                         RegistryAccessRule rule =
                             new RegistryAccessRule(
                                 access,
@@ -46,7 +47,7 @@ namespace CalneTia.Printer
                         accessControl.AddAccessRule(rule);
                         key.SetAccessControl(accessControl);
 
-                        key.CreateSubKey(port);
+                        key.CreateSubKey(port).Close();
                         using (var subkey = key.OpenSubKey(port, true))
                         {
                             // The host name doubles as the port name, and the hardware and IP
@@ -86,7 +87,7 @@ namespace CalneTia.Printer
         /// </summary>
         public static void Install(string name, string inf, string model, string port)
         {
-            Process process = new Process();
+            using Process process = new Process();
             process.StartInfo = new ProcessStartInfo();
             process.StartInfo.FileName = "rundll32.exe";
             process.StartInfo.Arguments =

@@ -45,14 +45,14 @@ namespace CalneTia.Printer
 
 		/// <summary>
 		/// Returns false if the printer's default DevMode cannot be read or the per-user key cannot
-		/// be opened for writing.
+		/// be created or opened for writing.
 		/// </summary>
 		public static bool CopyDefaultSettingToUser(string name)
 		{
 			try
 			{
 				PrinterInfo info = GetPrinter(name);
-				using (RegistryKey printersPerUser = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(PRINTERS_USER, true))
+				using (RegistryKey printersPerUser = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(PRINTERS_USER))
 				{
 					printersPerUser.SetValue(name, info._rawDevmode);
 				}

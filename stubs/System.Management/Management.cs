@@ -44,7 +44,7 @@ namespace System.Management
         public PropertyData this[string name] { get { return new PropertyData(owner, name); } }
     }
 
-    public class ManagementBaseObject
+    public class ManagementBaseObject : IDisposable
     {
         internal readonly string ClassName;
         internal readonly Dictionary<string, object> Values = new Dictionary<string, object>();
@@ -58,6 +58,8 @@ namespace System.Management
         }
 
         public PropertyDataCollection Properties { get { return new PropertyDataCollection(this); } }
+
+        public void Dispose() { }
     }
 
     public class ManagementObject : ManagementBaseObject
@@ -183,16 +185,17 @@ namespace System.Management
         public ManagementObject CreateInstance() { return new ManagementObject(ClassName, null); }
     }
 
-    public class ManagementObjectCollection : IEnumerable<ManagementBaseObject>
+    public class ManagementObjectCollection : IEnumerable<ManagementBaseObject>, IDisposable
     {
         private readonly List<ManagementBaseObject> items;
         internal ManagementObjectCollection(List<ManagementBaseObject> items) { this.items = items; }
         public int Count { get { return items.Count; } }
         public IEnumerator<ManagementBaseObject> GetEnumerator() { return items.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
+        public void Dispose() { }
     }
 
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         private static readonly Regex Wql = new Regex(
             @"^\s*SELECT\s+\*\s+FROM\s+(\w+)(?:\s+WHERE\s+Name\s*=\s*'((?:[^'\\]|\\.)*)')?\s*$",
@@ -221,6 +224,8 @@ namespace System.Management
                     || string.Equals(Convert.ToString(item["Name"]), name, StringComparison.OrdinalIgnoreCase)).ToList();
             return new ManagementObjectCollection(items);
         }
+
+        public void Dispose() { }
 
         private static List<ManagementBaseObject> GetPrinters()
         {

@@ -66,6 +66,7 @@ namespace CalneTia.Tests
         public void L2_Enumerates_printers_and_copies_the_default_to_the_user()
         {
             Assert.Contains(queue.ToLowerInvariant(), PrinterInfo.EnumPrinters());
+            Registry.CurrentUser.DeleteSubKeyTree(@"Printers\DevModePerUser", false);
             Assert.True(PrinterInfo.CopyDefaultSettingToUser(queue));
             using (var perUser = Registry.CurrentUser.OpenSubKey(@"Printers\DevModePerUser"))
             using (var key = Key())

@@ -87,6 +87,8 @@ namespace CalneTia.Tests
             var queue = Machine.AddPrinter("Stored Printer");
             Registry.LocalMachine.CreateSubKey(PortManagement.STORED_PORTS).Close();
             var printer = new ManagementObjectSearcher("SELECT * FROM Win32_Printer").Get().Cast<ManagementObject>().Single();
+            // A user who never changed a printer's settings has no per-user devmodes.
+            Registry.CurrentUser.DeleteSubKeyTree(PrinterManagement.DEVMODEPERUSER, false);
             new PrinterManagement.Printer(printer).Store();
             var port = new ManagementClass("Win32_TCPIPPrinterPort").CreateInstance();
             port["Name"] = "IP_127.0.0.1";
@@ -105,6 +107,21 @@ namespace CalneTia.Tests
             }
             using (var stored = Registry.LocalMachine.OpenSubKey(PortManagement.STORED_PORTS + @"\IP_127.0.0.1"))
                 Assert.Equal("127.0.0.1", stored.GetValue("HostAddress"));
+
+            // A network printer's name holds backslashes; it is stored as one key and read back whole.
+            const string shared = @"\\print-server\lab";
+            var connection = new ManagementClass("Win32_Printer").CreateInstance();
+            connection["Name"] = shared;
+            connection["DriverName"] = Machine.Model;
+            using (var perUser = Registry.CurrentUser.CreateSubKey(PrinterManagement.DEVMODEPERUSER))
+                perUser.SetValue(shared, new byte[] { 4, 5, 6 });
+            new PrinterManagement.Printer(connection).Store();
+            using (var stored = Registry.LocalMachine.OpenSubKey(PrinterManagement.STORED_PRINTERS))
+            {
+                var read = stored.GetSubKeyNames().Select(name => new PrinterManagement.Printer(stored.OpenSubKey(name))).ToList();
+                Assert.Contains(queue.ToLowerInvariant(), read.Select(p => p.Name));
+                Assert.True(read.Single(p => p.Name == shared).Restore());
+            }
         }
 
         [Fact]
@@ -135,6 +152,7 @@ namespace CalneTia.Tests
                     Assert.Equal(new object[] { "localhost", 9101 }, new[] { port.GetValue("HostName"), port.GetValue("PortNumber") });
 
                 var printer = new PrinterManagement.Printer(Registry.LocalMachine.OpenSubKey(PrinterManagement.STORED_PRINTERS + @"\" + queue));
+                Registry.CurrentUser.DeleteSubKeyTree(PrinterManagement.DEVMODEPERUSER, false);
                 Assert.True(printer.Restore());
                 using (var key = Registry.LocalMachine.OpenSubKey(Machine.Printers + @"\" + queue))
                     Assert.Equal(model, key.GetValue("Printer Driver"));

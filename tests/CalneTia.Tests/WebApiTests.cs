@@ -129,14 +129,15 @@ namespace CalneTia.Tests
             string version = Utility.GetVersion();
 
             var got = client.ExecuteGet("get/", new Dictionary<string, string> { { "auth_token", "T1" } });
-            var posted = await client.ExecutePostAsync("post/", new Dictionary<string, string> { { "a", "1" } });
+            var posted = await client.ExecutePostAsync("post/", new Dictionary<string, string> { { "a", "1" }, { "auth_token", "T2" } });
             await serve;
             listener.Stop();
 
             Assert.Equal(0, (int)got.response);
             Assert.Equal("success", (string)posted.status);
-            Assert.Equal("GET /get/?auth_token=T1&cid=101&version=" + version + "  | a2ppcid=101; a2ppcversion=" + version + " | T1", seen[0]);
-            Assert.Equal("POST /post/ a=1&print_client_id=101&version=" + version + " | a2ppcid=101; a2ppcversion=" + version + " | ", seen[1]);
+            // The token travels only in its header, never in the query string or the body.
+            Assert.Equal("GET /get/?cid=101&version=" + version + "  | a2ppcid=101; a2ppcversion=" + version + " | T1", seen[0]);
+            Assert.Equal("POST /post/ a=1&print_client_id=101&version=" + version + " | a2ppcid=101; a2ppcversion=" + version + " | T2", seen[1]);
         }
     }
 }

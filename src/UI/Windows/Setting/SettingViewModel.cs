@@ -344,11 +344,11 @@ namespace CalneTia.UI.Windows.Setting {
 			var printerInfoKey = Registry.LocalMachine.CreateSubKey(PrinterManagement.STORED_PRINTERS);
 			// When the value is missing, GetValue returns null and the option reads as false.
 			this.UninstallNotStoredPrinters = Convert.ToBoolean(printerInfoKey.GetValue("Option"));
-			// Stored printers are kept as subkeys named after the printer. This pass only turns
-			// flags on.
+			// Stored printers are kept as subkeys named after the printer, a backslash kept as a
+			// comma. This pass only turns flags on.
 			var printers = printerInfoKey.GetSubKeyNames();
 			foreach (var printer in this.PrinterInfoCollection)
-				if (printers.Contains(printer.Name))
+				if (printers.Contains(printer.Name.Replace('\\', ',')))
 					printer.StoreSetting = true;
 		}
 		#endregion
