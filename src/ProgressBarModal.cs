@@ -68,14 +68,19 @@ namespace CalneTia
             // Without this, ReportProgress in the worker throws.
             worker.WorkerReportsProgress = true;
             worker.ProgressChanged += new ProgressChangedEventHandler(progress.OnProgressChanged);
+            worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(progress.OnRunWorkerCompleted);
 
             // The worker itself is passed as the DoWork argument.
             worker.RunWorkerAsync(worker);
 
             progress.installing = true;
             progress.Text = title;
-            // Blocks until a report of 100 closes the form.
+            // Blocks until a report of 100, or the end of the work, closes the form.
             progress.ShowDialog();
+
+            worker.ProgressChanged -= progress.OnProgressChanged;
+            worker.RunWorkerCompleted -= progress.OnRunWorkerCompleted;
+            progress.Dispose();
         }
 
         /// <summary>
@@ -104,14 +109,24 @@ namespace CalneTia
                 this.lbStatus.Text = status;
             }
 
-            // Reporting exactly 100 is the only way the window closes. The flag must be cleared
-            // before Close, or FormClosing would cancel it.
+            // Reporting exactly 100 closes the window, as the end of the work does. The flag must be
+            // cleared before Close, or FormClosing would cancel it.
             if (e.ProgressPercentage == 100)
             {
                 this.installing = false;
 
                 this.Close();
             }
+        }
+
+        /// <summary>
+        /// Closes the window when the work ends, also when it threw or never reported 100.
+        /// </summary>
+        private void OnRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            this.installing = false;
+
+            this.Close();
         }
 
         #endregion

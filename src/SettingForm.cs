@@ -62,8 +62,16 @@ namespace CalneTia
         private void RequestPCInfo()
         {
             string url = Properties.Resources.URL_A2P + "client/api/config/pc/?client_id=" + ClientSettings.Default.ClientID;
-            using (Stream res = new WebClient().OpenRead(url))
-                clientIdDesc.Text = new StreamReader(res).ReadToEnd();
+            try
+            {
+                using (WebClient wc = new WebClient())
+                using (StreamReader reader = new StreamReader(wc.OpenRead(url)))
+                    clientIdDesc.Text = reader.ReadToEnd();
+            }
+            catch (Exception)
+            {
+                clientIdDesc.Text = "PC 정보를 불러올 수 없습니다.";
+            }
 
             var https = new ApiWebClientEx(Properties.Resources.URL_A2P);
             LoadInstallablePrinters(https);
@@ -395,12 +403,15 @@ namespace CalneTia
             {
                 try
                 {
-                    HKLM.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Policies\Explorer").SetValue(key, checkFlag);
-                    HKCU.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Policies\Explorer").SetValue(key, checkFlag);
+                    using (var policy = HKLM.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Policies\Explorer"))
+                        policy.SetValue(key, checkFlag);
+                    using (var policy = HKCU.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Policies\Explorer"))
+                        policy.SetValue(key, checkFlag);
                 }
                 catch (Exception ex)
                 {
                     NetworkLog.SendError(ex);
+                    MessageBox.Show("제어판 잠금을 변경할 수 없습니다.", "에러", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
             }
@@ -500,16 +511,20 @@ namespace CalneTia
                 return;
             }
 
+            // Read here on the UI thread; DoWork runs on a background thread.
+            var selectedIndices = new int[lbInstallablePrinter.SelectedIndices.Count];
+            lbInstallablePrinter.SelectedIndices.CopyTo(selectedIndices, 0);
+
             var bw = new BackgroundWorker();
             bw.DoWork += (s, ee) =>
             {
                 var worker = ee.Argument as BackgroundWorker;
                 var progress = 0;
                 var idx = 1;
-                var num_total_items = lbInstallablePrinter.SelectedIndices.Count;
-                foreach (var i in lbInstallablePrinter.SelectedIndices)
+                var num_total_items = selectedIndices.Length;
+                foreach (var i in selectedIndices)
                 {
-                    worker.ReportProgress(progress, string.Format("드라이버 설치 중 ({0}/{1})", idx, lbInstallablePrinter.SelectedIndices.Count));
+                    worker.ReportProgress(progress, string.Format("드라이버 설치 중 ({0}/{1})", idx, selectedIndices.Length));
                     InstallPrinterDriver(_installablePrinterList[(int)i], worker);
 
                     progress = (int)((double)(idx++) / num_total_items * 100);
@@ -517,12 +532,14 @@ namespace CalneTia
                 }
             };
 
+            Exception error = null;
+            bw.RunWorkerCompleted += (s, ee) => error = ee.Error;
             ProgressBarModal.CreateProgressBar("드라이버 설치", bw);
 
             LoadPrinterList();
             RefreshPrinterRegList();
 
-            statusText.Text = "드라이버를 설치했습니다.";
+            statusText.Text = error == null ? "드라이버를 설치했습니다." : "에러 - " + error.Message;
         }
 
         private List<InstallablePrinter> _installablePrinterList;
@@ -531,7 +548,7 @@ namespace CalneTia
         {
             try
             {
-                var sc = new ServiceController("Add Add Add");
+                using var sc = new ServiceController("Add Add Add");
                 if (sc.Status != ServiceControllerStatus.Running)
                 {
                     sc.Start();
@@ -594,6 +611,10 @@ namespace CalneTia
                 }
 
                 cbPrinterList.SelectedIndex = 0;
+            }
+            catch (ManagementException ex)
+            {
+                statusText.Text = "에러 - " + ex.Message;
             }
             catch
             {

@@ -19,8 +19,9 @@ namespace CalneTia.Tests
             Control<Button>(form, button).PerformClick();
         }
 
-        /// <summary>Runs the action, answering every message box it shows; returns their texts.</summary>
-        public static List<string> Answer(DialogResult answer, Action action)
+        /// <summary>Runs the action, answering every message box it shows, and waits for at least
+        /// that many boxes (some come later, from async loads); returns their texts.</summary>
+        public static List<string> Answer(DialogResult answer, Action action, int boxes = 0)
         {
             var texts = new List<string>();
             using (var timer = new Timer { Interval = 50 })
@@ -35,6 +36,7 @@ namespace CalneTia.Tests
                 };
                 timer.Start();
                 action();
+                Machine.Until(() => texts.Count >= boxes);
             }
             return texts;
         }

@@ -1,8 +1,11 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Management;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Resources;
 using System.ServiceProcess;
 using System.Windows.Forms;
 using CalneTia.Native.Printer;
@@ -56,6 +59,28 @@ namespace CalneTia.Tests
             Assert.Contains("공학관 101호", Control<Label>(form, "clientIdDesc").Text);
             Assert.Equal(new[] { "Lab Color", "Lab Mono" }, Control<ListBox>(form, "lbInstallablePrinter").Items.Cast<object>().Select(p => p.ToString()));
             Assert.False(form.IsRalvotec);
+
+            // With the server down the form still opens and says so.
+            form.Dispose();
+            var resources = typeof(SettingForm).Assembly.GetType("CalneTia.Properties.Resources").GetField("resourceMan", BindingFlags.Static | BindingFlags.NonPublic);
+            var saved = resources.GetValue(null);
+            resources.SetValue(null, new ServerDown());
+            try
+            {
+                var shown = Answer(DialogResult.OK, () => { form = new SettingForm(); form.Show(); }, 1);
+                Assert.Equal(new[] { "드라이버 리스트를 불러올 수 없습니다." }, shown);
+                Assert.Equal("PC 정보를 불러올 수 없습니다.", Control<Label>(form, "clientIdDesc").Text);
+            }
+            finally
+            {
+                resources.SetValue(null, saved);
+            }
+        }
+
+        /// <summary>Points the program's web API address at a closed port, as when its server is down.</summary>
+        private class ServerDown : ResourceManager
+        {
+            public override string GetString(string name, CultureInfo culture) { return "http://127.0.0.1:9/"; }
         }
 
         [Fact]
@@ -172,6 +197,30 @@ namespace CalneTia.Tests
             Assert.Equal(new[] { "Stand-in Color Laser,3,Windows x64", "Stand-in Mono Laser,3,Windows x64" },
                 new ManagementObjectSearcher("SELECT * FROM Win32_PrinterDriver").Get().Select(d => (string)d["Name"]).Where(n => n.StartsWith("Stand-in")).OrderBy(n => n));
             Assert.Equal(ServiceControllerStatus.Running, new ServiceController("Spooler").Status);
+
+            // The server no longer has the picked driver: the progress window closes and the status says so.
+            installable.ClearSelected();
+            installable.SetSelected(0, true);
+            var picked = installable.Items[0];
+            picked.GetType().GetProperty("DriverUrl").SetValue(picked, "http://127.0.0.1:8390/drivers/missing.zip");
+            bool stuck = false;
+            using (var timer = new Timer { Interval = 20000 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    stuck = true;
+                    timer.Stop();
+                    foreach (var modal in Application.OpenForms.OfType<ProgressBarModal>().ToList())
+                    {
+                        typeof(ProgressBarModal).GetField("installing", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(modal, false);
+                        modal.Close();
+                    }
+                };
+                timer.Start();
+                Click(form, "btnInstall");
+            }
+            Assert.False(stuck, "the progress window stayed open");
+            Assert.StartsWith("에러 - ", Status);
         }
 
         [Fact]

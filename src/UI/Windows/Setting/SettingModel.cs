@@ -228,7 +228,7 @@ namespace CalneTia.UI.Windows.Setting
                 );
         }
 
-        public void RunUninstaller()
+        public bool RunUninstaller()
         {
             try
             {
@@ -253,9 +253,11 @@ namespace CalneTia.UI.Windows.Setting
                     }
                 };
                 process.Start();
+                return true;
             }
             catch (Exception)
             {
+                return false;
             }
         }
 

@@ -201,6 +201,7 @@ namespace CalneTia.UI.Windows.Setting {
 					isInstallable = true;
 				}
 			} catch (Exception ex) {
+				isInstallable = true;
 				ShowMessage(ex.ToString());
 			}
 		}
@@ -271,11 +272,12 @@ namespace CalneTia.UI.Windows.Setting {
 			// The whole restore tree is wiped and rebuilt, so a printer that is unticked since the
 			// last save does not stay stored.
 			Registry.LocalMachine.DeleteSubKeyTree(PrinterManagement.RESTORE);
-			Registry.LocalMachine.CreateSubKey(PrinterManagement.RESTORE);
+			Registry.LocalMachine.CreateSubKey(PrinterManagement.RESTORE).Close();
 			// Written as 1 or 0 and read back through Convert.ToBoolean when loading, so any
 			// non-zero value counts as true.
-			Registry.LocalMachine.CreateSubKey(PrinterManagement.STORED_PRINTERS).SetValue("Option", this.UninstallNotStoredPrinters ? 1 : 0);
-			Registry.LocalMachine.CreateSubKey(PortManagement.STORED_PORTS);
+			using (var storedPrinters = Registry.LocalMachine.CreateSubKey(PrinterManagement.STORED_PRINTERS))
+				storedPrinters.SetValue("Option", this.UninstallNotStoredPrinters ? 1 : 0);
+			Registry.LocalMachine.CreateSubKey(PortManagement.STORED_PORTS).Close();
 			var printerList = PrinterManagement.GetPrinterList();
 			// Keeps only printers whose matching row has StoreSetting ticked. A printer with no
 			// row gives null, which is not true, so it is dropped too. SingleOrDefault throws if
@@ -341,7 +343,7 @@ namespace CalneTia.UI.Windows.Setting {
 		/// 프린터의 종료/로그아웃 시 복원 설정 여부를 불러옵니다.
 		/// </summary>
 		private void loadPrinterRestoreSettings() {
-			var printerInfoKey = Registry.LocalMachine.CreateSubKey(PrinterManagement.STORED_PRINTERS);
+			using var printerInfoKey = Registry.LocalMachine.CreateSubKey(PrinterManagement.STORED_PRINTERS);
 			// When the value is missing, GetValue returns null and the option reads as false.
 			this.UninstallNotStoredPrinters = Convert.ToBoolean(printerInfoKey.GetValue("Option"));
 			// Stored printers are kept as subkeys named after the printer, a backslash kept as a
@@ -603,8 +605,8 @@ namespace CalneTia.UI.Windows.Setting {
 		/// </summary>
 		public void Uninstall() {
 			bool result = settingWindow.ShowYesNoMessageBox("정말 삭제하시겠습니까?", "경고");
-			if (result)
-				model.RunUninstaller();
+			if (result && !model.RunUninstaller())
+				ShowMessage("제거 프로그램 실행에 실패하였습니다. 다시 시도해 주십시오.");
 		}
 		/// <summary>
 		/// 주어진 메시지를 표시합니다.

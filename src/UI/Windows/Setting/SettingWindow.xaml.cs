@@ -158,7 +158,7 @@ namespace CalneTia.UI.Windows.Setting
             // but does not keep the window open.
             try
             {
-                ServiceController sc = new ServiceController("Add Add Add");
+                using ServiceController sc = new ServiceController("Add Add Add");
 
                 if (sc.Status != ServiceControllerStatus.Running)
                     sc.Start();
