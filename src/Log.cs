@@ -21,13 +21,13 @@ namespace CalneTia.Logging
       // reporting never throws into the caller.
       try
       {
-        using HttpClient httpClient1 = new HttpClient();
+        using HttpClient httpClient = new HttpClient();
         List<KeyValuePair<string, string>> keyValuePairList = new List<KeyValuePair<string, string>>();
         keyValuePairList.Add(new KeyValuePair<string, string>("info", "CalneTia V5 Error"));
         keyValuePairList.Add(new KeyValuePair<string, string>("text", "ClientID = " + ClientSettings.Default.ClientID + " | Version = " + Utility.GetVersion() + " | MacAddress = " + Utility.GetMacAddress() + " | Exception = " + e.ToString()));
-        FormUrlEncodedContent content = new FormUrlEncodedContent((IEnumerable<KeyValuePair<string, string>>) keyValuePairList);
+        FormUrlEncodedContent content = new FormUrlEncodedContent(keyValuePairList);
         // The response body is read but never used.
-        string str = await (await httpClient1.PostAsync(CalneTia.Properties.Resources.ERROR_LOG_URL, (HttpContent) content)).Content.ReadAsStringAsync();
+        await (await httpClient.PostAsync(CalneTia.Properties.Resources.ERROR_LOG_URL, content)).Content.ReadAsStringAsync();
       }
       catch
       {
@@ -41,12 +41,12 @@ namespace CalneTia.Logging
     {
       try
       {
-        using HttpClient httpClient1 = new HttpClient();
+        using HttpClient httpClient = new HttpClient();
         List<KeyValuePair<string, string>> keyValuePairList = new List<KeyValuePair<string, string>>();
         keyValuePairList.Add(new KeyValuePair<string, string>("info", "CalneTia V5 Error"));
         keyValuePairList.Add(new KeyValuePair<string, string>("text", "ClientID = " + ClientSettings.Default.ClientID + " | Version = " + Utility.GetVersion() + " | MacAddress = " + Utility.GetMacAddress() + " | Exception = " + e.ToString() + " | data = " + data));
-        FormUrlEncodedContent content = new FormUrlEncodedContent((IEnumerable<KeyValuePair<string, string>>) keyValuePairList);
-        string str = await (await httpClient1.PostAsync(CalneTia.Properties.Resources.ERROR_LOG_URL, (HttpContent) content)).Content.ReadAsStringAsync();
+        FormUrlEncodedContent content = new FormUrlEncodedContent(keyValuePairList);
+        await (await httpClient.PostAsync(CalneTia.Properties.Resources.ERROR_LOG_URL, content)).Content.ReadAsStringAsync();
       }
       catch
       {
@@ -57,14 +57,14 @@ namespace CalneTia.Logging
     {
       try
       {
-        using HttpClient httpClient1 = new HttpClient();
+        using HttpClient httpClient = new HttpClient();
         List<KeyValuePair<string, string>> keyValuePairList = new List<KeyValuePair<string, string>>();
         // The "info" field carries the same error label as the error reports, so only the "Info ="
         // part of "text" distinguishes these messages.
         keyValuePairList.Add(new KeyValuePair<string, string>("info", "CalneTia V5 Error"));
         keyValuePairList.Add(new KeyValuePair<string, string>("text", "ClientID = " + ClientSettings.Default.ClientID + " | Version = " + Utility.GetVersion() + " | MacAddress = " + Utility.GetMacAddress() + " | Info = " + info));
-        FormUrlEncodedContent content = new FormUrlEncodedContent((IEnumerable<KeyValuePair<string, string>>) keyValuePairList);
-        string str = await (await httpClient1.PostAsync(CalneTia.Properties.Resources.ERROR_LOG_URL, (HttpContent) content)).Content.ReadAsStringAsync();
+        FormUrlEncodedContent content = new FormUrlEncodedContent(keyValuePairList);
+        await (await httpClient.PostAsync(CalneTia.Properties.Resources.ERROR_LOG_URL, content)).Content.ReadAsStringAsync();
       }
       catch
       {
