@@ -238,7 +238,7 @@ namespace CalneTia
             this.clbPrinter.Name = "clbPrinter";
             this.clbPrinter.Size = new System.Drawing.Size(243, 148);
             this.clbPrinter.TabIndex = 10;
-            this.clbPrinter.SelectedValueChanged += new System.EventHandler(this.lbPrinter_SelectedValueChanged);
+            this.clbPrinter.SelectedValueChanged += new System.EventHandler(this.clbPrinter_SelectedValueChanged);
             // 
             // radioColor
             // 

@@ -260,7 +260,7 @@ namespace CalneTia
             }
         }
 
-        private void lbPrinter_SelectedValueChanged(object sender, EventArgs e)
+        private void clbPrinter_SelectedValueChanged(object sender, EventArgs e)
         {
             if (_dirty)
             {
@@ -438,10 +438,10 @@ namespace CalneTia
             {
                 string origPrinterName = cbPrinterList.Items[idx] as string;
                 string escapedPrinterName = (origPrinterName ?? string.Empty).Replace("\\", "\\\\").Replace("'", "\\'");
-                var w = new ManagementObjectSearcher("select * from Win32_Printer where Name='" + escapedPrinterName + "'");
+                var searcher = new ManagementObjectSearcher("select * from Win32_Printer where Name='" + escapedPrinterName + "'");
                 string newPrinterName = IsRalvotec ? "ralvoTec5.0 Printer" : "JalvaNor Printer";
 
-                foreach (ManagementObject printer in w.Get())
+                foreach (ManagementObject printer in searcher.Get())
                 {
                     printer.InvokeMethod("SetDefaultPrinter", new string[] { origPrinterName });
                     printer.InvokeMethod("RenamePrinter", new string[] { newPrinterName });
@@ -458,15 +458,15 @@ namespace CalneTia
             extractDir = extractDir.Substring(0, extractDir.LastIndexOf('.'));
             Directory.CreateDirectory(extractDir);
 
-            var infPath = Path.Combine(extractDir, "a2p.zip");
+            var zipPath = Path.Combine(extractDir, "a2p.zip");
 
             var wc = new WebClient();
 
             worker.ReportProgress(-1, "드라이버를 다운로드하고 있습니다.");
-            wc.DownloadFile(new Uri(printer.DriverUrl), infPath);
+            wc.DownloadFile(new Uri(printer.DriverUrl), zipPath);
 
             worker.ReportProgress(-1, "압축을 풀고 있습니다.");
-            using (var zip = new ZipFile(infPath))
+            using (var zip = new ZipFile(zipPath))
             {
                 foreach (var entry in zip.Entries)
                     ResolveInsideDirectory(extractDir, entry.FileName);
@@ -525,7 +525,7 @@ namespace CalneTia
                 foreach (var i in selectedIndices)
                 {
                     worker.ReportProgress(progress, string.Format("드라이버 설치 중 ({0}/{1})", idx, selectedIndices.Length));
-                    InstallPrinterDriver(_installablePrinterList[(int)i], worker);
+                    InstallPrinterDriver(_installablePrinterList[i], worker);
 
                     progress = (int)((double)(idx++) / num_total_items * 100);
                     worker.ReportProgress(progress);
@@ -556,7 +556,7 @@ namespace CalneTia
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message.ToString());
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -594,9 +594,9 @@ namespace CalneTia
         {
             try
             {
-                var w = new ManagementObjectSearcher("select * from Win32_Printer");
+                var searcher = new ManagementObjectSearcher("select * from Win32_Printer");
 
-                foreach (ManagementObject printer in w.Get())
+                foreach (ManagementObject printer in searcher.Get())
                 {
                     var printerName = printer.Properties["Name"].Value as string;
 
