@@ -17,7 +17,7 @@ namespace CalneTia.UI.Windows.Setting
             DataContext = this.viewModel = viewModel;
             // The checkbox and server fields start from the view model's Delayed flag. The saved
             // IP and port are shown only when delayed printing is already on.
-            useDelayedCheckBox.IsChecked = serverIpTextBox.IsEnabled = serverPortTextBox.IsEnabled = ckeckServerButton.IsEnabled = viewModel.Delayed;
+            useDelayedCheckBox.IsChecked = serverIpTextBox.IsEnabled = serverPortTextBox.IsEnabled = checkServerButton.IsEnabled = viewModel.Delayed;
             if(viewModel.Delayed)
             {
                 serverIpTextBox.Text = viewModel.SpoolServerIp;
@@ -26,21 +26,21 @@ namespace CalneTia.UI.Windows.Setting
         }
 
         //-----------------------------------------------------
-        private async void ckeckServerButton_Click(object sender, RoutedEventArgs e)
+        private async void checkServerButton_Click(object sender, RoutedEventArgs e)
         {
             // All inputs stay locked during the check, so the values being tested cannot change
             // and the checkbox cannot be cleared mid-check.
-            useDelayedCheckBox.IsEnabled = serverIpTextBox.IsEnabled = serverPortTextBox.IsEnabled = ckeckServerButton.IsEnabled = false;
+            useDelayedCheckBox.IsEnabled = serverIpTextBox.IsEnabled = serverPortTextBox.IsEnabled = checkServerButton.IsEnabled = false;
             if(!await viewModel.CheckSpoolServer(serverIpTextBox.Text, serverPortTextBox.Text))
                 serverIpTextBox.Text = serverPortTextBox.Text = "";
 
-            useDelayedCheckBox.IsEnabled = serverIpTextBox.IsEnabled = serverPortTextBox.IsEnabled = ckeckServerButton.IsEnabled = true;
+            useDelayedCheckBox.IsEnabled = serverIpTextBox.IsEnabled = serverPortTextBox.IsEnabled = checkServerButton.IsEnabled = true;
         }
 
         //-----------------------------------------------------
         private void useDelayedCheckBox_Checked(object sender, RoutedEventArgs e)
         {
-            serverIpTextBox.IsEnabled = serverPortTextBox.IsEnabled = ckeckServerButton.IsEnabled = true;
+            serverIpTextBox.IsEnabled = serverPortTextBox.IsEnabled = checkServerButton.IsEnabled = true;
         }
 
         //-----------------------------------------------------
@@ -49,7 +49,7 @@ namespace CalneTia.UI.Windows.Setting
             // Clearing both the fields and the view model leaves no server stored while delayed
             // printing is off.
             serverIpTextBox.Text = serverPortTextBox.Text = "";
-            serverIpTextBox.IsEnabled = serverPortTextBox.IsEnabled = ckeckServerButton.IsEnabled = false;
+            serverIpTextBox.IsEnabled = serverPortTextBox.IsEnabled = checkServerButton.IsEnabled = false;
             viewModel.Delayed = false;
             viewModel.SpoolServerIp = "";
             viewModel.SpoolServerPort = 0;

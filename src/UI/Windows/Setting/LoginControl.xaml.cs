@@ -27,7 +27,7 @@ namespace CalneTia.UI.Windows.Setting
         }
 
         //-----------------------------------------------------
-        private async void button_Click(object sender, RoutedEventArgs e)
+        private async void loginButton_Click(object sender, RoutedEventArgs e)
         {
             // Inputs are locked while LoginAsync runs. Once it completes, both boxes are cleared,
             // so the password is not left in the box.
