@@ -164,22 +164,22 @@ namespace CalneTia.Printer
                     // The current user's per-user Devmode is used first, then the machine-wide
                     // default. If neither exists, no Devmode is written and any earlier stored
                     // value stays.
-                    object Devmode;
+                    object devmode;
                     using (RegistryKey devmodes = Registry.CurrentUser.OpenSubKey(DEVMODEPERUSER, true))
                     {
-                        Devmode = devmodes?.GetValue(Name);
+                        devmode = devmodes?.GetValue(Name);
                     }
 
-                    if (Devmode == null)
+                    if (devmode == null)
                     {
                         using (RegistryKey printer = Registry.LocalMachine.OpenSubKey(PRINTERS + @"\" + Name))
                         {
-                            Devmode = printer?.GetValue("Default DevMode");
+                            devmode = printer?.GetValue("Default DevMode");
                         }
                     }
 
-                    if (Devmode != null)
-                        key.SetValue("Devmode", Devmode);
+                    if (devmode != null)
+                        key.SetValue("Devmode", devmode);
                 }
             }
 
